@@ -17,7 +17,7 @@ public class QueueExistsValidator : IQueueExistsValidator
 
     /// <inheritdoc cref="QueueExistsValidator" />
     public QueueExistsValidator(IQueueNameStorage queueNameStorage,
-        ILogger logger, 
+        ILogger<QueueExistsValidator> logger, 
         IServiceBusClient serviceBusClient)
     {
         _queueNameStorage = queueNameStorage;
