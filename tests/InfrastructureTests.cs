@@ -1,6 +1,6 @@
+using System.Reflection;
 using Norrador.Core.Queue.Validator.Infrastructure;
 using RabbitMQ.Client;
-using RabbitMQ.Client.Exceptions;
 
 namespace Norrador.Core.Queue.Validator.Tests;
 
@@ -17,7 +17,8 @@ public class InfrastructureTests
     [Fact]
     public async Task ClientNeedsBothExchangeAndQueue()
     {
-        var client = new RabbitMqServiceBusClient(new ConnectionFactory());
+        var factory = DispatchProxy.Create<IConnectionFactory, RecordingFactory>();
+        var client = new RabbitMqServiceBusClient(factory);
         string both = "client-test-both", exchangeOnly = "client-test-exchange-only", queueOnly = "client-test-queue-only";
         Broker.Declare(both);
         Broker.Declare(exchangeOnly, queue: false);
@@ -25,14 +26,30 @@ public class InfrastructureTests
         try
         {
             Assert.True(await client.QueueExistsAsync(both));
-            await Assert.ThrowsAsync<OperationInterruptedException>(() => client.QueueExistsAsync(exchangeOnly));
-            await Assert.ThrowsAsync<OperationInterruptedException>(() => client.QueueExistsAsync(queueOnly));
+            Assert.False(await client.QueueExistsAsync(exchangeOnly));
+            Assert.False(await client.QueueExistsAsync(queueOnly));
+            // Each check closes the connection it opened.
+            Assert.Equal([false, false, false], ((RecordingFactory)factory).Connections.Select(connection => connection.IsOpen));
         }
         finally
         {
             Broker.Delete(both);
             Broker.Delete(exchangeOnly);
             Broker.Delete(queueOnly);
+        }
+    }
+
+    /// <summary>A default ConnectionFactory that keeps every connection it makes.</summary>
+    public class RecordingFactory : DispatchProxy
+    {
+        private readonly ConnectionFactory _factory = new();
+        public List<IConnection> Connections { get; } = [];
+
+        protected override object? Invoke(MethodInfo? method, object?[]? args)
+        {
+            var result = method!.Invoke(_factory, args);
+            if (result is IConnection connection) Connections.Add(connection);
+            return result;
         }
     }
 }

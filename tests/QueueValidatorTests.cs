@@ -3,7 +3,6 @@ using Microsoft.AspNetCore;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 using Norrador.Core.Queue.Validator.Infrastructure;
-using RabbitMQ.Client.Exceptions;
 
 namespace Norrador.Core.Queue.Validator.Tests;
 
@@ -23,7 +22,7 @@ public class QueueValidatorTests
             Assert.Same(host, host.ApplyQueueValidation());
 
             Broker.Delete(Payments.Name);
-            Assert.Throws<OperationInterruptedException>(() => host.ApplyQueueValidation());
+            Assert.Throws<ValidationException>(() => host.ApplyQueueValidation());
         }
         finally
         {
