@@ -1,7 +1,6 @@
 using System.Reflection;
 using JetBrains.Annotations;
 using Norrador.Core.Queue.Abstractions;
-using Norrador.Core.Queue.Validator.Infrastructure;
 
 namespace Norrador.Core.Queue.Validator.Infrastructure;
 
